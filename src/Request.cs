@@ -98,12 +98,17 @@ namespace Bentley.ConnectionCenter.RestClient {
 						// If a segment start index points out of range then server responds with 'Requested Range Not Satisfiable'
 						string range = entry.Value;
 						// Takes the digits between '=' and the first '-' as the start offset, so
-						// "bytes=500-999" gives 500. Any end value is ignored, and a value without
+						// "bytes=500-999" gives 500; the digits after the '-', if any, give the end. A value without
 						// '=' or '-' makes Substring or Int64.Parse throw.
 						long startValue = Int64.Parse(range.Substring(range.IndexOf('=') + 1, range.IndexOf('-') - range.IndexOf('=') - 1));
-						// AddRange with one argument asks for everything from the start offset to
+						string endValue = range.Substring(range.IndexOf('-') + 1);
+						// Without an end, AddRange asks for everything from the start offset to
 						// the end of the resource.
-						request.AddRange(startValue);
+						if(endValue.Length > 0) {
+							request.AddRange(startValue, Int64.Parse(endValue));
+						} else {
+							request.AddRange(startValue);
+						}
 						break;
 						case "Accept":
 						request.Accept = entry.Value;

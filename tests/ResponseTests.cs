@@ -22,6 +22,15 @@ public class ResponseTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
+    public void RangeWithAnEndComesBackWithExactlyThoseBytes()
+    {
+        Response response = session.DoGet("file", null, new Dictionary<string, string> { { "Range", "bytes=4-8" } });
+
+        Assert.Equal(HttpStatusCode.PartialContent, response.StatusCode);
+        Assert.Equal(5, response.Bytes.Length);
+    }
+
+    [Fact]
     public void RedirectIsFollowedUnlessTurnedOff()
     {
         Response followed = session.DoGet("file/redirect");
