@@ -82,9 +82,9 @@ namespace Bentley.ConnectionCenter.RestClient {
 				headers = DefaultHeaders;
 			}
 
-			// When the caller passed no headers, this writes the Authorization entry into the
-			// shared DefaultHeaders dictionary, so it stays there for later calls too.
-			headers = AddAuthorizationToHeaders(headers);
+			// The Authorization entry goes onto a copy for this call only, so DefaultHeaders and
+			// the caller's dictionary are left as they were.
+			headers = AddAuthorizationToHeaders(new Dictionary<string, string>(headers, headers.Comparer));
 
             // A urlPath that starts with '/' or is absolute replaces the ServerUri path, not
             // appends to it.

@@ -36,6 +36,16 @@ public class SessionTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
+    public void AuthorizationIsNotKeptAfterLoginIsCleared()
+    {
+        session.DoGet("first");
+        session.Login = null;
+
+        Assert.DoesNotContain("\nAuthorization:", session.DoGet("second").Content);
+        Assert.Equal(new[] { "Content-Type" }, session.DefaultHeaders.Keys);
+    }
+
+    [Fact]
     public void DebugLoggerHoldsThePayloadAndTheResponse()
     {
         CapturingLoggerFactoryAdapter adapter = new CapturingLoggerFactoryAdapter();
